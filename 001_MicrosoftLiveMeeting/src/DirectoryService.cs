@@ -582,6 +582,9 @@ namespace Microsoft.LiveMeeting
 		Valid,
 		Invalid,
 		NotFound,
-		Ambiguous
+		Ambiguous,
+		EmptyGroupName = Invalid,
+		EmptyDomainName = NotFound,
+		UserNameNotBackslashPercentEnd = Ambiguous
 	}
 }

@@ -144,6 +144,42 @@ namespace Microsoft.LiveMeeting
                     systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.EventException) != 0);
                     fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.EventException) != 0);
                     break;
+                case LMEventType.ACCOUNT_ACTIVATED:
+                    systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.ACCOUNT_ACTIVATED) != 0);
+                    fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.ACCOUNT_ACTIVATED) != 0);
+                    break;
+                case LMEventType.ACCOUNT_CREATED:
+                    systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.ACCOUNT_CREATED) != 0);
+                    fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.ACCOUNT_CREATED) != 0);
+                    break;
+                case LMEventType.ACCOUNT_DEACTIVATED:
+                    systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.ACCOUNT_DEACTIVATED) != 0);
+                    fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.ACCOUNT_DEACTIVATED) != 0);
+                    break;
+                case LMEventType.ACCOUNT_DELETED:
+                    systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.ACCOUNT_DELETED) != 0);
+                    fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.ACCOUNT_DELETED) != 0);
+                    break;
+                case LMEventType.ACCOUNT_PASSWORD_CHANGED:
+                    systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.ACCOUNT_PASSWORD_CHANGED) != 0);
+                    fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.ACCOUNT_PASSWORD_CHANGED) != 0);
+                    break;
+                case LMEventType.ACCOUNT_UPDATED:
+                    systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.ACCOUNT_UPDATED) != 0);
+                    fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.ACCOUNT_UPDATED) != 0);
+                    break;
+                case LMEventType.TICKET_DENIED:
+                    systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.TICKET_DENIED) != 0);
+                    fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.TICKET_DENIED) != 0);
+                    break;
+                case LMEventType.TICKET_GRANTED:
+                    systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.TICKET_GRANTED) != 0);
+                    fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.TICKET_GRANTED) != 0);
+                    break;
+                case LMEventType.PORTAL_CONFIGURATION_UPDATED:
+                    systemEventLogEnabled = ((systemEventLogEnabledEventTypes & EventTypes.PORTAL_CONFIGURATION_UPDATED) != 0);
+                    fileEventLogEnabled = ((fileEventLogEnabledEventTypes & EventTypes.PORTAL_CONFIGURATION_UPDATED) != 0);
+                    break;
                 default:
                     // This throw comes from LogManager itself and is not caught by either logger.
                     throw new LMException(LMExceptionType.ExceptionBadArguments);

@@ -81,11 +81,20 @@ namespace Microsoft.LiveMeeting
                     case LMEventType.EventTypeHost:
                     case LMEventType.EventTypeConsumer:
                     case LMEventType.EventTypePresentationEnds:
+                    case LMEventType.ACCOUNT_ACTIVATED:
+                    case LMEventType.ACCOUNT_CREATED:
+                    case LMEventType.ACCOUNT_DEACTIVATED:
+                    case LMEventType.ACCOUNT_DELETED:
+                    case LMEventType.ACCOUNT_PASSWORD_CHANGED:
+                    case LMEventType.ACCOUNT_UPDATED:
+                    case LMEventType.TICKET_GRANTED:
+                    case LMEventType.PORTAL_CONFIGURATION_UPDATED:
                         entryType = EventLogEntryType.Information;
                         break;
                     // Abort entries are written as FailureAudit and exception events as
                     // SuccessAudit, so filters on the system log must use these types.
                     case LMEventType.EventTypeAbort:
+                    case LMEventType.TICKET_DENIED:
                         entryType = EventLogEntryType.FailureAudit;
                         break;
                     case LMEventType.EventTypeException:

@@ -30,6 +30,8 @@ namespace Microsoft.LiveMeeting
 
         public const uint ERROR_SUCCESS = 0;
 
+        public enum EXTENDED_NAME_FORMAT { NameFullyQualifiedDN = 1, NameSamCompatible = 2 }
+
         [DllImport("InterOpLibrary.dll", CharSet = CharSet.Auto)]
         public static extern uint TakeOwnership(string fileName);
 

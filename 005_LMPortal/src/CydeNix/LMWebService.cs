@@ -212,7 +212,7 @@ namespace CydeNix
                         welcomePageUrl = null;
                         return status.ToString();
                     default:
-                        throw new LMException(LMExceptionType.CreateStatusInvalid, new ParamList(new Param("Param_Statsu", status.ToString())));
+                        throw new LMException(LMExceptionType.CreateStatusInvalid, new ParamList(new Param("Param_Status", status.ToString())));
                 }
             }
             catch (Exception exception)

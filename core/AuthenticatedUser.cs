@@ -1,0 +1,112 @@
+namespace Microsoft.LiveMeeting
+{
+    using System;
+    using System.Collections;
+    using System.DirectoryServices;
+    using System.Security.Principal;
+    using System.Text;
+    using System.Web;
+
+    // A user signed in to the web server, or a user named to the web service, with its roles
+    // from the configured directory group lists
+    public class AuthenticatedUser
+    {
+        private string authUserId;
+        private bool isAuthenticated;
+        private HttpRequest request;
+        private ArrayList dirGroups = null;
+
+        public AuthenticatedUser(IIdentity identity, HttpRequest request)
+        {
+            this.authUserId = identity.Name;
+            this.isAuthenticated = identity.IsAuthenticated && identity.Name != "";
+            this.request = request;
+        }
+
+        public AuthenticatedUser(string authName, HttpRequest request)
+        {
+            this.authUserId = authName;
+            this.isAuthenticated = authName != null && authName != "";
+            this.request = request;
+        }
+
+        // DOMAIN\logon
+        public string AuthUserId { get { return authUserId; } }
+
+        public bool IsAuthenticated { get { return isAuthenticated; } }
+
+        // True when the role's group list holds "*" or a group the user belongs to
+        public bool IsInRole(LMRoleType role)
+        {
+            Configuration configuration = ConfigurationManager.Load();
+            ArrayList roleGroups;
+            switch (role)
+            {
+                case LMRoleType.Administrator:
+                    roleGroups = configuration.Administrator.DirGroups;
+                    break;
+                case LMRoleType.Organizer:
+                    roleGroups = configuration.Organizer.DirGroups;
+                    break;
+                case LMRoleType.Member:
+                    roleGroups = configuration.Member.DirGroups;
+                    break;
+                case LMRoleType.PortalSuperAdministrator:
+                    roleGroups = configuration.Portal.PortalAdminDirGroups;
+                    break;
+                case LMRoleType.WebMethodCaller:
+                    roleGroups = configuration.Portal.WebMethodCallersDirGroups;
+                    break;
+                default:
+                    return false;
+            }
+            if (roleGroups.Contains("*"))
+                return true;
+            foreach (string group in DirGroups)
+                foreach (string roleGroup in roleGroups)
+                    if (String.Compare(group, roleGroup, true) == 0)
+                        return true;
+            return false;
+        }
+
+        // The user's groups as DOMAIN\name, read once from the user's directory entry
+        private ArrayList DirGroups
+        {
+            get
+            {
+                if (dirGroups != null)
+                    return dirGroups;
+                dirGroups = new ArrayList();
+                string[] names = authUserId.Split('\\');
+                if (names.Length != 2)
+                    return dirGroups;
+                string domainDN = Translate(names[0] + "\\", Wrapper.EXTENDED_NAME_FORMAT.NameSamCompatible, Wrapper.EXTENDED_NAME_FORMAT.NameFullyQualifiedDN);
+                if (domainDN == null)
+                    return dirGroups;
+                DirectorySearcher searcher = new DirectorySearcher(new DirectoryEntry("LDAP://" + domainDN));
+                searcher.Filter = "(&(samAccountName=" + names[1].Replace("\\", "\\5c").Replace("*", "\\2a").Replace("(", "\\28").Replace(")", "\\29")
+                    + ")(objectCategory=person)(objectClass=user))";
+                searcher.PropertiesToLoad.Add("memberOf");
+                SearchResultCollection results = searcher.FindAll();
+                if (results.Count != 1 || results[0].Properties["memberOf"] == null)
+                    return dirGroups;
+                foreach (object groupDN in results[0].Properties["memberOf"])
+                {
+                    string group = Translate(groupDN.ToString(), Wrapper.EXTENDED_NAME_FORMAT.NameFullyQualifiedDN, Wrapper.EXTENDED_NAME_FORMAT.NameSamCompatible);
+                    if (group != null)
+                        dirGroups.Add(group);
+                }
+                return dirGroups;
+            }
+        }
+
+        private static string Translate(string name, Wrapper.EXTENDED_NAME_FORMAT from, Wrapper.EXTENDED_NAME_FORMAT to)
+        {
+            StringBuilder sb = new StringBuilder(1024);
+            int cch = sb.Capacity;
+            if (Wrapper.TranslateName(name, (int)from, (int)to, sb, ref cch) != 1)
+                return null;
+            return sb.ToString();
+        }
+    }
+}
