@@ -182,6 +182,8 @@ namespace CydeNix
                 // blocked account also reports its id and name.
                 lmUserId = myLMUser.LMUserId;
                 name = myLMUser.Name;
+                role = myLMUser.LMRole.ToString();
+                password = myLMUser.LMPassword;
 
                 switch (status)
                 {
