@@ -61,6 +61,26 @@ namespace PortalTests
             {
                 services.Configuration.ConferenceCenter.CcTicketTimeout = 60;
             }
+
+            // a changed role is updated at the conference center only with CcAccountUpdate on
+            Configuration configuration = services.Configuration;
+            configuration.Administrator.AddDirGroup("NORTH\\Organizers");
+            try
+            {
+                services.GetUserStatus(new AuthenticatedUser("NORTH\\otto", null), out lmUser);
+                Assert.Equal(LMRoleType.Administrator, lmUser.LMRole);
+                configuration.ConferenceCenter.CcAccountUpdate = false;
+                configuration.Administrator.RemoveDirGroup("NORTH\\Organizers");
+                services.GetUserStatus(new AuthenticatedUser("NORTH\\otto", null), out lmUser);
+                Assert.Equal(LMRoleType.Administrator, lmUser.LMRole);
+            }
+            finally
+            {
+                configuration.Administrator.RemoveDirGroup("NORTH\\Organizers");
+                configuration.ConferenceCenter.CcAccountUpdate = true;
+            }
+            services.GetUserStatus(new AuthenticatedUser("NORTH\\otto", null), out lmUser);
+            Assert.Equal(LMRoleType.Organizer, lmUser.LMRole);
         }
 
         [Fact]

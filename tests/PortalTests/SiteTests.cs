@@ -102,6 +102,7 @@ namespace PortalTests
             Assert.Equal("The configuration was exported.", page.Post("ExportButton", "Export").Results);
             page = page.Post("webMethodCallersDirGroupName", "NORTH\\Members", "webMethodCallersDirGroupAddButton", "Add");
             Assert.Contains("<option value=\"NORTH\\Members\">", page.Body);
+            Assert.DoesNotContain("NORTH\\Members", page.Post("webMethodCallersDirGroups", "NORTH\\Members", "webMethodCallersDirGroupDeleteButton", "Delete").Body);
             page = page.Post("CancelButton", "Cancel");
             Assert.Equal("The changes were discarded.", page.Results);
             Assert.DoesNotContain("NORTH\\Members", page.Body);
