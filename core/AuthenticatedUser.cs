@@ -80,33 +80,25 @@ namespace Microsoft.LiveMeeting
                 string[] names = authUserId.Split('\\');
                 if (names.Length != 2)
                     return dirGroups;
-                string domainDN = Translate(names[0] + "\\", Wrapper.EXTENDED_NAME_FORMAT.NameSamCompatible, Wrapper.EXTENDED_NAME_FORMAT.NameFullyQualifiedDN);
+                string domainDN = DirectoryService.GetDistinguishedDomainName(names[0]);
                 if (domainDN == null)
                     return dirGroups;
                 DirectorySearcher searcher = new DirectorySearcher(new DirectoryEntry("LDAP://" + domainDN));
-                searcher.Filter = "(&(samAccountName=" + names[1].Replace("\\", "\\5c").Replace("*", "\\2a").Replace("(", "\\28").Replace(")", "\\29")
-                    + ")(objectCategory=person)(objectClass=user))";
+                searcher.Filter = "(&(samAccountName=" + DirectoryService.EscapeFilterValue(names[1]) + ")(objectCategory=person)(objectClass=user))";
                 searcher.PropertiesToLoad.Add("memberOf");
                 SearchResultCollection results = searcher.FindAll();
                 if (results.Count != 1 || results[0].Properties["memberOf"] == null)
                     return dirGroups;
                 foreach (object groupDN in results[0].Properties["memberOf"])
                 {
-                    string group = Translate(groupDN.ToString(), Wrapper.EXTENDED_NAME_FORMAT.NameFullyQualifiedDN, Wrapper.EXTENDED_NAME_FORMAT.NameSamCompatible);
-                    if (group != null)
-                        dirGroups.Add(group);
+                    StringBuilder sb = new StringBuilder(1024);
+                    int cch = sb.Capacity;
+                    if (Wrapper.TranslateName(groupDN.ToString(), (int)Wrapper.EXTENDED_NAME_FORMAT.NameFullyQualifiedDN,
+                            (int)Wrapper.EXTENDED_NAME_FORMAT.NameSamCompatible, sb, ref cch) == 1)
+                        dirGroups.Add(sb.ToString());
                 }
                 return dirGroups;
             }
-        }
-
-        private static string Translate(string name, Wrapper.EXTENDED_NAME_FORMAT from, Wrapper.EXTENDED_NAME_FORMAT to)
-        {
-            StringBuilder sb = new StringBuilder(1024);
-            int cch = sb.Capacity;
-            if (Wrapper.TranslateName(name, (int)from, (int)to, sb, ref cch) != 1)
-                return null;
-            return sb.ToString();
         }
     }
 }

@@ -254,9 +254,12 @@ namespace Microsoft.LiveMeeting
             {
                 case Status.Ok:
                     XmlElement ticket = Send("GetTicket", lmUser, "Timeout", Configuration.ConferenceCenter.CcTicketTimeout.ToString());
-                    status = StatusOf(ticket) == Status.Ok ? Status.Success : StatusOf(ticket);
-                    if (status == Status.Success)
+                    status = StatusOf(ticket);
+                    if (status == Status.Ok)
+                    {
+                        status = Status.Success;
                         url = ticket.GetAttribute("TicketUrl");
+                    }
                     break;
                 case Status.UserNotFound:
                     status = account == null ? Status.UserNotFound : Status.LicenseUnsigned;

@@ -74,7 +74,7 @@ namespace Microsoft.LiveMeeting
 		// escapes the characters that have a special meaning in an LDAP
 		// search filter, so the value is matched literally
 		//----------------------------------------------------------------------
-		private static string EscapeFilterValue(string value)
+		internal static string EscapeFilterValue(string value)
 		{
 			// Null passes through unchanged, and the filter then gets an empty value.
 			if (value == null)
@@ -120,7 +120,7 @@ namespace Microsoft.LiveMeeting
 		// using Translate() method, and the query result is cached in 
 		// StringDictionary to increase performance.
 		//----------------------------------------------------------------------
-		private static string GetDistinguishedDomainName(string flatDomainName)
+		internal static string GetDistinguishedDomainName(string flatDomainName)
 		{
 			// first lookup query-result-cache
 

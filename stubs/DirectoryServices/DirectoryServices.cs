@@ -261,30 +261,20 @@ namespace System.DirectoryServices
     // A property that was not loaded or is not set gives null
     public class ResultPropertyCollection
     {
-        private Dictionary<string, ResultPropertyValueCollection> values = new Dictionary<string, ResultPropertyValueCollection>();
+        private Dictionary<string, PropertyValueCollection> values = new Dictionary<string, PropertyValueCollection>();
 
         internal void Add(string name, List<string> attributeValues)
         {
-            values[name.ToLowerInvariant()] = new ResultPropertyValueCollection(attributeValues);
+            values[name.ToLowerInvariant()] = new PropertyValueCollection(attributeValues);
         }
 
-        public ResultPropertyValueCollection this[string name]
+        public PropertyValueCollection this[string name]
         {
             get
             {
-                ResultPropertyValueCollection value;
+                PropertyValueCollection value;
                 return values.TryGetValue(name.ToLowerInvariant(), out value) ? value : null;
             }
         }
-    }
-
-    public class ResultPropertyValueCollection : ReadOnlyCollectionBase
-    {
-        internal ResultPropertyValueCollection(List<string> values)
-        {
-            InnerList.AddRange(values);
-        }
-
-        public object this[int index] { get { return InnerList[index]; } }
     }
 }
