@@ -10,7 +10,6 @@ SITE_PORT=8090; FASTCGI_PORT=9090; CC_PORT=8091
 dotnet build "$ROOT/Portal.sln" -nologo -v q
 if [ "$MODE" = test ]; then
     VAR=$(mktemp -d)
-    chmod 755 "$VAR"   # nginx workers keep large request bodies under it
     cp -r "$ROOT/site" "$VAR/site"
     SITE=$VAR/site
 else
@@ -39,8 +38,9 @@ error_log $VAR/nginx/logs/error.log;
 events {}
 http {
     access_log $VAR/nginx/logs/access.log;
-    client_body_temp_path $VAR/nginx/body;
-    fastcgi_temp_path $VAR/nginx/fastcgi;
+    # request bodies and responses stay in memory: the worker user may not reach this folder
+    client_body_buffer_size 1m;
+    fastcgi_max_temp_file_size 0;
     server {
         listen 127.0.0.1:$SITE_PORT;
         location = /LMPortal/ { return 302 /LMPortal/Default.aspx; }
