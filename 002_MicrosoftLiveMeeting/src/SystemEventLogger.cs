@@ -92,13 +92,13 @@ namespace Microsoft.LiveMeeting
                         entryType = EventLogEntryType.Information;
                         break;
                     // Abort entries are written as FailureAudit and exception events as
-                    // SuccessAudit, so filters on the system log must use these types.
+                    // Error, like the exceptions themselves.
                     case LMEventType.EventTypeAbort:
                     case LMEventType.TICKET_DENIED:
                         entryType = EventLogEntryType.FailureAudit;
                         break;
                     case LMEventType.EventTypeException:
-                        entryType = EventLogEntryType.SuccessAudit;
+                        entryType = EventLogEntryType.Error;
                         break;
                     default:
                         throw new LMException(LMExceptionType.ExceptionBadArguments);

@@ -1,7 +1,9 @@
 namespace PortalTests
 {
     using System;
+    using System.Diagnostics;
     using System.IO;
+    using System.Linq;
     using Microsoft.LiveMeeting;
     using Xunit;
 
@@ -75,6 +77,12 @@ namespace PortalTests
             Assert.Contains("A parameter is invalid." + Environment.NewLine + "Windows user: " + logged, FileLog());
             Assert.Contains(logged, SystemLog());
             Assert.DoesNotContain(dropped, FileLog() + SystemLog());
+
+            // an exception event is an error entry in the system log, as an exception is
+            string exceptionEvent = Guid.NewGuid().ToString("N");
+            configuration.SystemEventLogger.EnabledEventTypes = EventTypes.EventException;
+            LogManager.Log(Event(LMEventType.EventTypeException, exceptionEvent));
+            Assert.Equal(EventLogEntryType.Error, Assert.Single(new EventLog("Application").Entries.Cast<EventLogEntry>(), entry => entry.Message.Contains(exceptionEvent)).EntryType);
         }
     }
 }
