@@ -83,19 +83,24 @@ namespace Microsoft.LiveMeeting
                 string domainDN = DirectoryService.GetDistinguishedDomainName(names[0]);
                 if (domainDN == null)
                     return dirGroups;
-                DirectorySearcher searcher = new DirectorySearcher(new DirectoryEntry("LDAP://" + domainDN));
-                searcher.Filter = "(&(samAccountName=" + DirectoryService.EscapeFilterValue(names[1]) + ")(objectCategory=person)(objectClass=user))";
-                searcher.PropertiesToLoad.Add("memberOf");
-                SearchResultCollection results = searcher.FindAll();
-                if (results.Count != 1 || results[0].Properties["memberOf"] == null)
-                    return dirGroups;
-                foreach (object groupDN in results[0].Properties["memberOf"])
+                using (DirectoryEntry entry = new DirectoryEntry("LDAP://" + domainDN))
+                using (DirectorySearcher searcher = new DirectorySearcher(entry))
                 {
-                    StringBuilder sb = new StringBuilder(1024);
-                    int cch = sb.Capacity;
-                    if (Wrapper.TranslateName(groupDN.ToString(), (int)Wrapper.EXTENDED_NAME_FORMAT.NameFullyQualifiedDN,
-                            (int)Wrapper.EXTENDED_NAME_FORMAT.NameSamCompatible, sb, ref cch) == 1)
-                        dirGroups.Add(sb.ToString());
+                    searcher.Filter = "(&(samAccountName=" + DirectoryService.EscapeFilterValue(names[1]) + ")(objectCategory=person)(objectClass=user))";
+                    searcher.PropertiesToLoad.Add("memberOf");
+                    using (SearchResultCollection results = searcher.FindAll())
+                    {
+                        if (results.Count != 1)
+                            return dirGroups;
+                        foreach (object groupDN in results[0].Properties["memberOf"])
+                        {
+                            StringBuilder sb = new StringBuilder(1024);
+                            int cch = sb.Capacity;
+                            if (Wrapper.TranslateName(groupDN.ToString(), (int)Wrapper.EXTENDED_NAME_FORMAT.NameFullyQualifiedDN,
+                                    (int)Wrapper.EXTENDED_NAME_FORMAT.NameSamCompatible, sb, ref cch) == 1)
+                                dirGroups.Add(sb.ToString());
+                        }
+                    }
                 }
                 return dirGroups;
             }

@@ -201,9 +201,9 @@ namespace Microsoft.LiveMeeting
 					domainNC = rootEntry.Properties["rootDomainNamingContext"][0].ToString();
 					universalEntry = new DirectoryEntry("GC://" + domainNC);
 					searcher = new DirectorySearcher(universalEntry);
-					// Matches user accounts, or groups whose groupType has the 0x80000000 bit set
-					// through the bitwise-OR matching rule; only Universal groups are replicated
-					// forest-wide to the catalog.
+					// Matches user accounts, or groups whose groupType has the universal scope bit
+					// 0x8 set through the bitwise-OR matching rule; only Universal groups are
+					// replicated forest-wide to the catalog.
 					searcher.Filter = 
 						"(&(" +
 							"samAccountName=" + EscapeFilterValue(logonName) + ")" +
@@ -213,7 +213,7 @@ namespace Microsoft.LiveMeeting
 							"(&" +
 								"(objectCategory=group)" +
 								"(groupType:1.2.840.113556.1.4.804:=" + 
-									"2147483648)" +  // is a Universal group
+									"8)" +  // is a Universal group
 								")" +
 							"))";
 					results = searcher.FindAll();
@@ -226,25 +226,32 @@ namespace Microsoft.LiveMeeting
 					throw lme;
 				}
 
-				// zero should be OK (when not exist), 
-				// but maybe this domain should not be allowed to use
-
-				if (results.Count == 0)
+				// the entries, the searcher and the results are released on every way out
+				using (rootEntry)
+				using (universalEntry)
+				using (searcher)
+				using (results)
 				{
-					return ValidateResult.NotFound;
-				}
+					// zero should be OK (when not exist), 
+					// but maybe this domain should not be allowed to use
 
-				// Two matches mean the bare logon name exists in more than one domain, so the
-				// caller has to qualify it.
-				if (results.Count > 1) // more than one found 
-				{
-					// SAM name is ambiguous
-					return ValidateResult.Ambiguous;
-				}
+					if (results.Count == 0)
+					{
+						return ValidateResult.NotFound;
+					}
 
-				// The DN is turned back into DOMAIN\name below, which gives the canonical
-				// domain-qualified form even when the input had no domain.
-				validateString = results[0].Properties["distinguishedName"][0].ToString();
+					// Two matches mean the bare logon name exists in more than one domain, so the
+					// caller has to qualify it.
+					if (results.Count > 1) // more than one found 
+					{
+						// SAM name is ambiguous
+						return ValidateResult.Ambiguous;
+					}
+
+					// The DN is turned back into DOMAIN\name below, which gives the canonical
+					// domain-qualified form even when the input had no domain.
+					validateString = results[0].Properties["distinguishedName"][0].ToString();
+				}
 			}
 			else
 			{
@@ -278,7 +285,7 @@ namespace Microsoft.LiveMeeting
 							"(&" +
 								"(objectCategory=group)" +
 								"(groupType:1.2.840.113556.1.4.804:=" + 
-									"2147483648)" +  // is a Universal group
+									"8)" +  // is a Universal group
 								")" +
 							"))";
 					results = searcher.FindAll();
@@ -290,20 +297,25 @@ namespace Microsoft.LiveMeeting
 						e);
 				}
 
-				// zero should be OK (when not exist), 
-				// but maybe this domain should not be allowed to use
-				if (results.Count == 0) 
+				using (entry)
+				using (searcher)
+				using (results)
 				{
-					return ValidateResult.NotFound;
-				}
+					// zero should be OK (when not exist), 
+					// but maybe this domain should not be allowed to use
+					if (results.Count == 0) 
+					{
+						return ValidateResult.NotFound;
+					}
 
-				if (results.Count > 1) // more than one found 
-				{
-					// SAM name is ambiguous
-					return ValidateResult.Ambiguous;
-				}
+					if (results.Count > 1) // more than one found 
+					{
+						// SAM name is ambiguous
+						return ValidateResult.Ambiguous;
+					}
 
-				validateString = results[0].Properties["distinguishedName"][0].ToString();
+					validateString = results[0].Properties["distinguishedName"][0].ToString();
+				}
 			}
 			
 			// 3) canonicalize the first-found domain-name/logon-name
@@ -391,26 +403,31 @@ namespace Microsoft.LiveMeeting
 
 			}
 
-			// checking
+			// checking; the result keeps its loaded properties once the collection is released
 
-			if (results.Count == 0) // not found
+			using (entry)
+			using (searcher)
+			using (results)
 			{
-				// Not finding the user gives a null result; duplicates and missing mail throw
-				// instead.
-				return null;
-			}
+				if (results.Count == 0) // not found
+				{
+					// Not finding the user gives a null result; duplicates and missing mail throw
+					// instead.
+					return null;
+				}
 
-			if (results.Count > 1)
-			{
-				// non-unique key
-				throw new LMException(
-					LMExceptionType.Directory_NameNotUnique, 
-					new ParamList(
-					new Param("Param_WindowsUserId", dirUserId))
-					);
-			}
+				if (results.Count > 1)
+				{
+					// non-unique key
+					throw new LMException(
+						LMExceptionType.Directory_NameNotUnique, 
+						new ParamList(
+						new Param("Param_WindowsUserId", dirUserId))
+						);
+				}
 
-			result = results[0];
+				result = results[0];
+			}
 
 			// then build this object
 
@@ -418,9 +435,8 @@ namespace Microsoft.LiveMeeting
 
 			dirUser.Name = result.Properties["cn"][0].ToString();
 
-			// Only a null property collection is tested here; an empty one would still throw on
-			// the [0] index below.
-			if (result.Properties["mail"] == null)
+			// A mail attribute that is not set comes back as an empty collection.
+			if (result.Properties["mail"] == null || result.Properties["mail"].Count == 0)
 			{
 				throw new LMException(
 					LMExceptionType.Directory_UserWithoutEMail, 

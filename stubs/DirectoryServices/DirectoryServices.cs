@@ -3,7 +3,8 @@
 // variable DIRECTORY_DATA. "GC://RootDSE" gives rootDomainNamingContext (the first domain);
 // a GC:// search covers every domain, an LDAP://<domain DN> search that domain only. Filters
 // are evaluated with &, |, !, equality, presence (=*) and the bitwise-or rule
-// 1.2.840.113556.1.4.804.
+// 1.2.840.113556.1.4.804. Entries, searchers and result collections are disposable, as the
+// framework's are.
 namespace System.DirectoryServices
 {
     using System.Collections;
@@ -57,7 +58,7 @@ namespace System.DirectoryServices
         }
     }
 
-    public class DirectoryEntry
+    public class DirectoryEntry : ComponentModel.Component
     {
         private string path;
 
@@ -126,7 +127,7 @@ namespace System.DirectoryServices
         public object this[int index] { get { return InnerList[index]; } }
     }
 
-    public class DirectorySearcher
+    public class DirectorySearcher : ComponentModel.Component
     {
         private DirectoryEntry searchRoot;
         private StringCollection propertiesToLoad = new StringCollection();
@@ -236,8 +237,13 @@ namespace System.DirectoryServices
         }
     }
 
-    public class SearchResultCollection : ReadOnlyCollectionBase
+    public class SearchResultCollection : ReadOnlyCollectionBase, IDisposable
     {
+        public void Dispose()
+        {
+            InnerList.Clear();
+        }
+
         internal void Add(SearchResult result)
         {
             InnerList.Add(result);
@@ -258,7 +264,7 @@ namespace System.DirectoryServices
         public ResultPropertyCollection Properties { get { return properties; } }
     }
 
-    // A property that was not loaded or is not set gives null
+    // A property that was not loaded or is not set gives an empty collection
     public class ResultPropertyCollection
     {
         private Dictionary<string, PropertyValueCollection> values = new Dictionary<string, PropertyValueCollection>();
@@ -273,7 +279,7 @@ namespace System.DirectoryServices
             get
             {
                 PropertyValueCollection value;
-                return values.TryGetValue(name.ToLowerInvariant(), out value) ? value : null;
+                return values.TryGetValue(name.ToLowerInvariant(), out value) ? value : new PropertyValueCollection(new List<string>());
             }
         }
     }

@@ -12,6 +12,8 @@ namespace PortalTests
         [InlineData("nobody", ValidateResult.NotFound, null)]
         [InlineData("NOWHERE\\mia", ValidateResult.NotFound, null)]
         [InlineData("NORTH\\LocalStaff", ValidateResult.NotFound, null)]
+        [InlineData("NORTH\\Helpdesk", ValidateResult.NotFound, null)]
+        [InlineData("Newsletter", ValidateResult.Valid, "SOUTH\\Newsletter")]
         [InlineData("jsmith", ValidateResult.Ambiguous, null)]
         [InlineData("NORTH\\a\\b", ValidateResult.Invalid, null)]
         public void ValidateName(string name, ValidateResult expected, string expectedName)
