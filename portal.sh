@@ -63,7 +63,7 @@ for i in $(seq 60); do
     sleep 1
 done
 if [ "$MODE" = test ]; then
-    export PORTAL_URL=$URL
+    export PORTAL_URL=$URL PORTAL_SITE=$SITE
     PACKAGES=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
     cd "$ROOT/tests/PortalTests/bin/Debug"
     set +e

@@ -15,6 +15,8 @@ namespace PortalTests
     public class Site
     {
         public static readonly string Url = Environment.GetEnvironmentVariable("PORTAL_URL") ?? "http://127.0.0.1:8090/LMPortal/";
+        // the started site's folder, which holds Portal.config
+        public static readonly string Folder = Environment.GetEnvironmentVariable("PORTAL_SITE");
 
         public int Status;
         public string Location;

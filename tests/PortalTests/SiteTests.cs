@@ -93,12 +93,31 @@ namespace PortalTests
             Site reloaded = Site.Get("Configure.aspx", Ada, AdaPassword);
             Assert.Contains("value=\"120\" name=\"ccTicketTimeout\"", reloaded.Body);
             Assert.Contains("<option value=\"SOUTH\\Sales\">", reloaded.Post("RolesButton", "Roles").Body);
+
+            // a blank ticket timeout keeps the stored one
+            Assert.Contains("saved", reloaded.Post("ccTicketTimeout", "", "SaveButton", "Save").Results);
+            Assert.Contains("value=\"120\" name=\"ccTicketTimeout\"", Site.Get("Configure.aspx", Ada, AdaPassword).Body);
         }
 
         [Fact]
         public void ConfigureCancelExportAndImport()
         {
             Site page = Site.Get("Configure.aspx", Ada, AdaPassword).Post("SecurityButton", "Security");
+            // a failed export leaves the stored passwords in place for the next save
+            string export = Path.Combine(Site.Folder, "Portal.export.config");
+            File.Delete(export);
+            Directory.CreateDirectory(export);
+            try
+            {
+                Assert.NotEqual("The configuration was exported.", page.Post("ExportButton", "Export").Results);
+            }
+            finally
+            {
+                Directory.Delete(export);
+            }
+            Assert.Contains("saved", page.Post("SaveButton", "Save").Results);
+            Assert.Contains("<CcAdminPassword>ccadmin-pass</CcAdminPassword>", File.ReadAllText(Path.Combine(Site.Folder, "Portal.config")));
+
             Assert.Equal("The configuration was exported.", page.Post("ExportButton", "Export").Results);
             page = page.Post("webMethodCallersDirGroupName", "NORTH\\Members", "webMethodCallersDirGroupAddButton", "Add");
             Assert.Contains("<option value=\"NORTH\\Members\">", page.Body);

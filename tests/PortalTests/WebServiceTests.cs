@@ -24,6 +24,7 @@ namespace PortalTests
             string lmUserId, name, role, password, welcomePageUrl;
             Assert.Equal("UserCreated", walt.CreateAccount("NORTH\\kim", out lmUserId, out name, out role, out password, out welcomePageUrl));
             Assert.Equal("kim", lmUserId);
+            Assert.Equal("Member", role);
             Assert.Equal(8, password.Length);
             Assert.Equal("WelcomeMember.htm", welcomePageUrl);
 

@@ -974,7 +974,9 @@ namespace LMPortal
 					configuration.ConferenceCenter.CcPasswordChange				= ccPasswordChange.Checked;
 					configuration.ConferenceCenter.CcPasswordDisplay			= ccPasswordDisplay.Checked;
 					configuration.ConferenceCenter.CcWebMethodCalls				= ccWebMethodCalls.Checked;
-					configuration.ConferenceCenter.CcTicketTimeout				= Int32.Parse(ccTicketTimeout.Text);
+					// A blank ticket timeout, accepted above, keeps the stored one.
+					if (ccTicketTimeout.Text != "")
+						configuration.ConferenceCenter.CcTicketTimeout			= Int32.Parse(ccTicketTimeout.Text);
 					configuration.ConferenceCenter.CcDirectoryServiceParameters	= ccDirectoryServiceParameters.Text;
 					configuration.ConferenceCenter.CcPasswordRequireUpperCase	= ccPasswordRequireUpperCase.Checked;
 					configuration.ConferenceCenter.CcPasswordRequireLowerCase	= ccPasswordRequireLowerCase.Checked;
@@ -1111,16 +1113,21 @@ namespace LMPortal
 
 				// Both stored passwords are blanked only around ExportCopy, so the export is made
 				// while neither is set. They are then put back on the loaded configuration so
-				// later work with it still has them; the restore must follow ExportCopy.
+				// later work with it still has them, also when the export fails.
 				string	tempCCadminPassword		= configuration.ConferenceCenter.CcAdminPassword;
 				string	tempProxyPassword		= configuration.Portal.ProxyPassword;
 				configuration.ConferenceCenter.CcAdminPassword	= "";
 				configuration.Portal.ProxyPassword				= "";
 				
-				ConfigurationManager.ExportCopy();
-				
-				configuration.ConferenceCenter.CcAdminPassword	= tempCCadminPassword;
-				configuration.Portal.ProxyPassword				= tempProxyPassword;
+				try
+				{
+					ConfigurationManager.ExportCopy();
+				}
+				finally
+				{
+					configuration.ConferenceCenter.CcAdminPassword	= tempCCadminPassword;
+					configuration.Portal.ProxyPassword				= tempProxyPassword;
+				}
 
 				results.Text				+= resMgr.GetString("Info_4012");
 			}
