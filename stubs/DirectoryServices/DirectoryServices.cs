@@ -98,6 +98,7 @@ namespace System.DirectoryServices
         }
     }
 
+    // A property that was not loaded or is not set gives an empty collection
     public class PropertyCollection
     {
         private Dictionary<string, PropertyValueCollection> values = new Dictionary<string, PropertyValueCollection>();
@@ -264,23 +265,8 @@ namespace System.DirectoryServices
         public ResultPropertyCollection Properties { get { return properties; } }
     }
 
-    // A property that was not loaded or is not set gives an empty collection
-    public class ResultPropertyCollection
+    // A search result's properties, looked up as an entry's are
+    public class ResultPropertyCollection : PropertyCollection
     {
-        private Dictionary<string, PropertyValueCollection> values = new Dictionary<string, PropertyValueCollection>();
-
-        internal void Add(string name, List<string> attributeValues)
-        {
-            values[name.ToLowerInvariant()] = new PropertyValueCollection(attributeValues);
-        }
-
-        public PropertyValueCollection this[string name]
-        {
-            get
-            {
-                PropertyValueCollection value;
-                return values.TryGetValue(name.ToLowerInvariant(), out value) ? value : new PropertyValueCollection(new List<string>());
-            }
-        }
     }
 }
