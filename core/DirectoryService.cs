@@ -486,9 +486,9 @@ namespace Microsoft.LiveMeeting
 
 			// then resolve the user's LMRole
 
-			if (authUser.IsInRole(LMRoleType.Admin))
+			if (authUser.IsInRole(LMRoleType.Administrator))
 			{
-				dirUser.LMRole = LMRoleType.Admin;
+				dirUser.LMRole = LMRoleType.Administrator;
 			}
 			else if (authUser.IsInRole(LMRoleType.Dialin))
 			{
@@ -498,9 +498,9 @@ namespace Microsoft.LiveMeeting
 			{
 				dirUser.LMRole = LMRoleType.Organizer;
 			}
-			else // is a Attendee by default. a sure conference role
+			else // is a Member by default. a sure conference role
 			{
-				dirUser.LMRole = LMRoleType.Attendee;
+				dirUser.LMRole = LMRoleType.Member;
 			}
 
 			return dirUser;
@@ -598,9 +598,6 @@ namespace Microsoft.LiveMeeting
 		Valid,
 		Invalid,
 		NotFound,
-		Ambiguous,
-		EmptyGroupName = Invalid,
-		EmptyDomainName = NotFound,
-		UserNameNotBackslashPercentEnd = Ambiguous
+		Ambiguous
 	}
 }

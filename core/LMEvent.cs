@@ -38,7 +38,6 @@ namespace Microsoft.LiveMeeting
         EventAbort = 0x40,
         EventException = 0x80,
         EventCritical = 0x100,
-        PORTAL_EXCEPTION = EventCritical,
         ACCOUNT_ACTIVATED = 0x200,
         ACCOUNT_CREATED = 0x400,
         ACCOUNT_DEACTIVATED = 0x800,

@@ -11,8 +11,6 @@ namespace Microsoft.LiveMeeting
     public enum LMExceptionType
     {
         NotAuthenticated = 1000,
-        NOT_AUTHENTICATED = NotAuthenticated,
-        AUTHENTICATION = NotAuthenticated,
         WebPortal,
         WebPortal_PolicyResponse,
         Param_Invalid,

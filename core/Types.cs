@@ -1,28 +1,22 @@
 namespace Microsoft.LiveMeeting
 {
-    // Conference and portal roles; Admin and Attendee are the directory's names for Administrator
-    // and Member (ordered so that Mono's ToString gives the portal's names)
+    // Conference and portal roles
     public enum LMRoleType
     {
         Unknown,
         Administrator,
-        Admin = Administrator,
         Organizer,
         Member,
-        Attendee = Member,
         Dialin,
         PortalSuperAdministrator,
         WebMethodCaller
     }
 
-    // Results of the account and ticket calls of Services; the aliases are ordered so that Mono's
-    // ToString gives Ok and UserNotFound
+    // Results of the account and ticket calls of Services
     public enum Status
     {
-        OK,
-        Ok = OK,
-        CreateAccount,
-        UserNotFound = CreateAccount,
+        Ok,
+        UserNotFound,
         UserCreated,
         UserDeactivated,
         UserDeleted,

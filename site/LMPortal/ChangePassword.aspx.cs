@@ -97,7 +97,7 @@ namespace LMPortal {
 				// The Application Provider has already performed the authentication
 				// and configured the roles principal.
                 AuthenticatedUser user = new AuthenticatedUser(User.Identity, HttpContext.Current.Request);
-				if (!user.IsAuthenticated) throw new LMException(LMExceptionType.AUTHENTICATION);
+				if (!user.IsAuthenticated) throw new LMException(LMExceptionType.NotAuthenticated);
 
 				// Load all language sensitive information
 				Assembly a = Assembly.Load("Resources");
@@ -154,10 +154,10 @@ namespace LMPortal {
 					}
 					LMUser lmUser;
 					switch (services.GetUserStatus(user, out lmUser)) {
-						case Status.CreateAccount:
+						case Status.UserNotFound:
 							Response.Redirect("Create.aspx");
 							break;
-						case Status.OK:
+						case Status.Ok:
 							UserId.Text = lmUser.LMUserId;
 							Role.Text = lmUser.LMRole.ToString();
 							Password.Text = "";
@@ -188,7 +188,7 @@ namespace LMPortal {
 				// The Application Provider has already performed the authentication
 				// and configured the roles principal.
 				AuthenticatedUser user = new AuthenticatedUser(User.Identity, HttpContext.Current.Request);
-				if (!user.IsAuthenticated) throw new LMException(LMExceptionType.AUTHENTICATION);
+				if (!user.IsAuthenticated) throw new LMException(LMExceptionType.NotAuthenticated);
 
 				// Load all language sensitive information
 				Assembly a = Assembly.Load("Resources");

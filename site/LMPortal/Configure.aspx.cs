@@ -407,7 +407,7 @@ namespace LMPortal
 				// An unauthenticated request throws here; the catch logs it and shows it instead
 				// of the form.
 				if (!authUser.IsAuthenticated)
-					throw new LMException(LMExceptionType.NOT_AUTHENTICATED);
+					throw new LMException(LMExceptionType.NotAuthenticated);
 
 				// Users outside PortalSuperAdministrator get Error_2021 and no configuration.
 				// Returning here does not stop the click handlers, which check the role again.
@@ -525,7 +525,7 @@ namespace LMPortal
 			// Each box is checked when its flag is set in the mask: for a mask of ACCOUNT_CREATED
 			// | TICKET_DENIED only those two boxes come up checked. SaveButton_Click rebuilds the
 			// mask from the same boxes, so a new event type needs a box in both places.
-			systemEventLogger_PortalExceptions.Checked				= !((configuration.SystemEventLogger.EnabledEventTypes & EventTypes.PORTAL_EXCEPTION) == 0);
+			systemEventLogger_PortalExceptions.Checked				= !((configuration.SystemEventLogger.EnabledEventTypes & EventTypes.EventCritical) == 0);
 			systemEventLogger_AccountActivated.Checked				= !((configuration.SystemEventLogger.EnabledEventTypes & EventTypes.ACCOUNT_ACTIVATED) == 0);
 			systemEventLogger_AccountCreated.Checked				= !((configuration.SystemEventLogger.EnabledEventTypes & EventTypes.ACCOUNT_CREATED) == 0);
 			systemEventLogger_AccountDeactivated.Checked			= !((configuration.SystemEventLogger.EnabledEventTypes & EventTypes.ACCOUNT_DEACTIVATED) == 0);
@@ -536,7 +536,7 @@ namespace LMPortal
 			systemEventLogger_TicketGranted.Checked					= !((configuration.SystemEventLogger.EnabledEventTypes & EventTypes.TICKET_GRANTED) == 0);
 			systemEventLogger_PortalConfigurationUpdated.Checked	= !((configuration.SystemEventLogger.EnabledEventTypes & EventTypes.PORTAL_CONFIGURATION_UPDATED) == 0);
 
-			fileEventLogger_PortalExceptions.Checked				= !((configuration.FileEventLogger.EnabledEventTypes & EventTypes.PORTAL_EXCEPTION) == 0);
+			fileEventLogger_PortalExceptions.Checked				= !((configuration.FileEventLogger.EnabledEventTypes & EventTypes.EventCritical) == 0);
 			fileEventLogger_AccountActivated.Checked				= !((configuration.FileEventLogger.EnabledEventTypes & EventTypes.ACCOUNT_ACTIVATED) == 0);
 			fileEventLogger_AccountCreated.Checked					= !((configuration.FileEventLogger.EnabledEventTypes & EventTypes.ACCOUNT_CREATED) == 0);
 			fileEventLogger_AccountDeactivated.Checked				= !((configuration.FileEventLogger.EnabledEventTypes & EventTypes.ACCOUNT_DEACTIVATED) == 0);
@@ -899,7 +899,7 @@ namespace LMPortal
 				EventTypes	systemEnabledEventTypes	= 0;
 				EventTypes	fileEnabledEventTypes	= 0;
 
-				if(systemEventLogger_PortalExceptions.Checked)				systemEnabledEventTypes |= EventTypes.PORTAL_EXCEPTION;
+				if(systemEventLogger_PortalExceptions.Checked)				systemEnabledEventTypes |= EventTypes.EventCritical;
 				if(systemEventLogger_AccountActivated.Checked)				systemEnabledEventTypes |= EventTypes.ACCOUNT_ACTIVATED;
 				if(systemEventLogger_AccountCreated.Checked)				systemEnabledEventTypes |= EventTypes.ACCOUNT_CREATED;
 				if(systemEventLogger_AccountDeactivated.Checked)			systemEnabledEventTypes |= EventTypes.ACCOUNT_DEACTIVATED;
@@ -910,7 +910,7 @@ namespace LMPortal
 				if(systemEventLogger_TicketGranted.Checked)					systemEnabledEventTypes |= EventTypes.TICKET_GRANTED;
 				if(systemEventLogger_PortalConfigurationUpdated.Checked)	systemEnabledEventTypes |= EventTypes.PORTAL_CONFIGURATION_UPDATED;
 
-				if(fileEventLogger_PortalExceptions.Checked)				fileEnabledEventTypes |= EventTypes.PORTAL_EXCEPTION;
+				if(fileEventLogger_PortalExceptions.Checked)				fileEnabledEventTypes |= EventTypes.EventCritical;
 				if(fileEventLogger_AccountActivated.Checked)				fileEnabledEventTypes |= EventTypes.ACCOUNT_ACTIVATED;
 				if(fileEventLogger_AccountCreated.Checked)					fileEnabledEventTypes |= EventTypes.ACCOUNT_CREATED;
 				if(fileEventLogger_AccountDeactivated.Checked)				fileEnabledEventTypes |= EventTypes.ACCOUNT_DEACTIVATED;
@@ -1229,17 +1229,17 @@ namespace LMPortal
 					{
 						break;
 					}
-					case ValidateResult.EmptyGroupName :
+					case ValidateResult.Invalid :
 					{
 						results			+= resMgr.GetString("Error_2012") + "<br>";
 						break;
 					}
-					case ValidateResult.EmptyDomainName :
+					case ValidateResult.NotFound :
 					{
 						results			+= resMgr.GetString("Error_2013") + "<br>";
 						break;
 					}
-					case ValidateResult.UserNameNotBackslashPercentEnd :
+					case ValidateResult.Ambiguous :
 					{
 						results			+= resMgr.GetString("Error_2014") + "<br>";
 						break;

@@ -21,7 +21,7 @@ namespace PortalTests
 
         public void Dispose()
         {
-            configuration.SystemEventLogger.EnabledEventTypes = EventTypes.PORTAL_EXCEPTION;
+            configuration.SystemEventLogger.EnabledEventTypes = EventTypes.EventCritical;
             configuration.FileEventLogger.EnabledEventTypes = 0;
             configuration.FileEventLogger.LogName = "";
         }
