@@ -1267,7 +1267,7 @@ namespace LMPortal
 			{
 				// Set to true as soon as any check fails. Each later cross-role check adds its
 				// message only while it is still false, and Error_2003 is added once at the end.
-				bool formatOK				= false;
+				bool errorsFound				= false;
 				AuthenticatedUser authUser	= new AuthenticatedUser
 												(
 													User.Identity,
@@ -1292,7 +1292,7 @@ namespace LMPortal
 				if (!NameIsValid(administratorDirGroupName.Text, configuration.Administrator.DirGroups, true, out nameOut, out validateResults))
 				{
 					results.Text				+= validateResults + "<br>";
-					formatOK					= true;
+					errorsFound					= true;
 				}
 
 				// A group may hold only one of the three roles, so an administrator group must not
@@ -1301,27 +1301,27 @@ namespace LMPortal
 				// other list.
 				if
 				(
-					!formatOK
+					!errorsFound
 					&
 					configuration.Organizer.DirGroups.Contains(nameOut)
 				)
 				{
 					results.Text				+= resMgr.GetString("Error_2031") + "<br>";
-					formatOK					= true;
+					errorsFound					= true;
 				}
 
 				if
 				(
-					!formatOK
+					!errorsFound
 					&
 					configuration.Member.DirGroups.Contains(nameOut)
 				)
 				{
 					results.Text				+= resMgr.GetString("Error_2032") + "<br>";
-					formatOK					= true;
+					errorsFound					= true;
 				}
 
-				if (formatOK)
+				if (errorsFound)
 				{
 					results.Text				+= resMgr.GetString("Error_2003") + "<br>";
 				}
@@ -1390,7 +1390,7 @@ namespace LMPortal
 		{
 			try
 			{
-				bool formatOK				= false;
+				bool errorsFound				= false;
 				AuthenticatedUser authUser	= new AuthenticatedUser
 												(
 													User.Identity,
@@ -1415,34 +1415,34 @@ namespace LMPortal
 				if (!NameIsValid(organizerDirGroupName.Text, configuration.Organizer.DirGroups, true, out nameOut, out validateResults))
 				{
 					results.Text				+= validateResults + "<br>";
-					formatOK					= true;
+					errorsFound					= true;
 				}
 
 				// An organizer group must not already be an administrator or member group; only
 				// the first failing check adds its message.
 				if
 				(
-					!formatOK
+					!errorsFound
 					&
 					configuration.Administrator.DirGroups.Contains(nameOut)
 				)
 				{
 					results.Text				+= resMgr.GetString("Error_2030") + "<br>";
-					formatOK					= true;
+					errorsFound					= true;
 				}
 
 				if
 				(
-					!formatOK
+					!errorsFound
 					&
 					configuration.Member.DirGroups.Contains(nameOut)
 				)
 				{
 					results.Text				+= resMgr.GetString("Error_2032") + "<br>";
-					formatOK					= true;
+					errorsFound					= true;
 				}
 
-				if (formatOK)
+				if (errorsFound)
 				{
 					results.Text				+= resMgr.GetString("Error_2003") + "<br>";
 				}
@@ -1505,7 +1505,7 @@ namespace LMPortal
 		{
 			try
 			{
-				bool formatOK				= false;
+				bool errorsFound				= false;
 				AuthenticatedUser authUser	= new AuthenticatedUser
 												(
 													User.Identity,
@@ -1530,34 +1530,34 @@ namespace LMPortal
 				if (!NameIsValid(memberDirGroupName.Text, configuration.Member.DirGroups, true, out nameOut, out validateResults))
 				{
 					results.Text				+= validateResults + "<br>";
-					formatOK					= true;
+					errorsFound					= true;
 				}
 
 				// A member group must not already be an administrator or organizer group; only the
 				// first failing check adds its message.
 				if
 				(
-					!formatOK
+					!errorsFound
 					&
 					configuration.Administrator.DirGroups.Contains(nameOut)
 				)
 				{
 					results.Text				+= resMgr.GetString("Error_2030") + "<br>";
-					formatOK					= true;
+					errorsFound					= true;
 				}
 
 				if
 				(
-					!formatOK
+					!errorsFound
 					&
 					configuration.Organizer.DirGroups.Contains(nameOut)
 				)
 				{
 					results.Text				+= resMgr.GetString("Error_2031") + "<br>";
-					formatOK					= true;
+					errorsFound					= true;
 				}
 
-				if (formatOK)
+				if (errorsFound)
 				{
 					results.Text				+= resMgr.GetString("Error_2003") + "<br>";
 				}
