@@ -17,7 +17,7 @@ namespace Microsoft.LiveMeeting
         Config_MissingOrInvalidItem,
         CreateRoleInvalid,
         CreateStatusInvalid,
-        GetRoleInvalid,
+        GetStatusInvalid,
         GetStatusInvalidRole,
         Directory_ActiveDirectoryError,
         Directory_GlobalCatalogError,

@@ -136,7 +136,7 @@ namespace LMPortal
                             default:
                                 // Any other status is unexpected here and is reported through the
                                 // error display.
-                                throw new LMException(LMExceptionType.GetRoleInvalid, new ParamList(new Param("Param_Status", status.ToString())));
+                                throw new LMException(LMExceptionType.GetStatusInvalid, new ParamList(new Param("Param_Status", status.ToString())));
                         }
                     }
                 }
@@ -324,7 +324,7 @@ namespace LMPortal
                         }
                         break;
                     default:
-                        throw new LMException(LMExceptionType.GetRoleInvalid, new ParamList(new Param("Param_Status", status.ToString())));
+                        throw new LMException(LMExceptionType.GetStatusInvalid, new ParamList(new Param("Param_Status", status.ToString())));
                 }
             }
             catch (System.Threading.ThreadAbortException)

@@ -95,7 +95,7 @@ namespace LMPortal
                             break;
                         default:
                             // Any status not handled above is reported through the error display.
-                            throw new LMException(LMExceptionType.GetRoleInvalid, new ParamList(new Param("Param_Status", status.ToString())));
+                            throw new LMException(LMExceptionType.GetStatusInvalid, new ParamList(new Param("Param_Status", status.ToString())));
                     }                
                 }
             }
