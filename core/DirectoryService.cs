@@ -220,10 +220,9 @@ namespace Microsoft.LiveMeeting
 				}
 				catch (Exception e)
 				{
-					LMException lme = new LMException(
+					throw new LMException(
 						LMExceptionType.Directory_GlobalCatalogError,
 						e);
-					throw lme;
 				}
 
 				// the entries, the searcher and the results are released on every way out
@@ -467,8 +466,7 @@ namespace Microsoft.LiveMeeting
 					string email = dirUser.Email;
 					// An e-mail without '@' makes IndexOf return -1, and Substring then throws
 					// ArgumentOutOfRangeException rather than an LMException.
-					string emailNickname = email.Substring(0, email.IndexOf("@"));
-					dirUser.LMUserId = emailNickname;
+					dirUser.LMUserId = email.Substring(0, email.IndexOf("@"));
 				}
 				else if (lmUserIdPolicy == "logonusername")
 				{
